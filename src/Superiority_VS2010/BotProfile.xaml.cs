@@ -83,6 +83,7 @@ namespace Superiority
 				else
 				{
 					//Error, show error dialog.
+					configMan = new Superiority.Core.ConfigurationManager();
 					errDesc.Text = "There is an error in your configuration XML file!";
 					ErrorDialog.BeginStoryboard((Storyboard)TryFindResource("genericEnter"));
 					ConfigBg.Visibility = Visibility.Visible;
@@ -120,6 +121,7 @@ namespace Superiority
 			catch (ConfigurationLoadException)
 			{
 				this.Connection_ConnectionEnded();
+				return;
 			}
 			statusText = "Connecting to Battle.net";
 			imageText = "Connecting.png";
@@ -364,7 +366,7 @@ namespace Superiority
 		public void UpdateAutoConnect(bool checkedVal)
 		{
 			this.configMan.AutoConnect = checkedVal;
-			(new Superiority.Core.ConfigurationManager() { Configuration = configuration, AutoConnect = configMan.AutoConnect, JoinLeave = configMan.JoinLeave, ChanUser = configMan.ChanUser }).SaveConfiguration(profile.Name);
+			(new Superiority.Core.ConfigurationManager() { Configuration = configuration, AutoConnect = configMan.AutoConnect, JoinLeave = configMan.JoinLeave, ChanUser = configMan.ChanUser, Filters = configMan.Filters }).SaveConfiguration(profile.Name);
 			configMan.Filters.Clear();
 			try
 			{
@@ -393,7 +395,7 @@ namespace Superiority
 		public void UpdateJoinLeave(bool checkedVal)
 		{
 			this.configMan.JoinLeave = checkedVal;
-			(new Superiority.Core.ConfigurationManager() { Configuration = configuration, AutoConnect = configMan.AutoConnect,JoinLeave = configMan.JoinLeave, ChanUser = configMan.ChanUser }).SaveConfiguration(profile.Name);
+			(new Superiority.Core.ConfigurationManager() { Configuration = configuration, AutoConnect = configMan.AutoConnect,JoinLeave = configMan.JoinLeave, ChanUser = configMan.ChanUser, Filters = configMan.Filters }).SaveConfiguration(profile.Name);
 			configMan.Filters.Clear();
 			try
 			{
@@ -422,7 +424,7 @@ namespace Superiority
 		public void UpdateChanUser(bool checkedVal)
 		{
 			this.configMan.ChanUser = checkedVal;
-			(new Superiority.Core.ConfigurationManager() { Configuration = configuration, AutoConnect = configMan.AutoConnect, JoinLeave = configMan.JoinLeave, ChanUser = configMan.ChanUser }).SaveConfiguration(profile.Name);
+			(new Superiority.Core.ConfigurationManager() { Configuration = configuration, AutoConnect = configMan.AutoConnect, JoinLeave = configMan.JoinLeave, ChanUser = configMan.ChanUser, Filters = configMan.Filters }).SaveConfiguration(profile.Name);
 			configMan.Filters.Clear();
 			try
 			{
@@ -502,17 +504,15 @@ namespace Superiority
 		void ListViewItem_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
 		{
 			ListViewItem lvi = (ListViewItem)e.Source;
-			TextBlock name = (TextBlock)((Grid)((ListViewItem)e.Source).Content).Children[1];
-			listView1.SelectedIndex = GetIndexByName(name.Text);
+			listView1.SelectedIndex = GetIndexByName(((User)lvi.Content).Username);
 			lvi.BeginStoryboard((Storyboard)FindResource("expandStoryboard"));
 		}
 
 		void ListViewItem_MouseEnter2(object sender, System.Windows.Input.MouseEventArgs e)
 		{
 			ListViewItem lvi = (ListViewItem)e.Source;
-			TextBlock name = (TextBlock)((Grid)((ListViewItem)e.Source).Content).Children[0];
 			lvi.Margin = new Thickness(1, 0, 0, 1);
-			filterList.SelectedIndex = GetIndexByNameFilter(name.Text);
+			filterList.SelectedIndex = GetIndexByNameFilter(((IndivFilter)lvi.Content).Name);
 			lvi.BeginStoryboard((Storyboard)FindResource("expandStoryboard"));
 		}
 		public int GetIndexByName(string name)
