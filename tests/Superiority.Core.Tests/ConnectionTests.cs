@@ -11,6 +11,11 @@ public class ConnectionTests
 		Server.Start();
 	}
 
+	private static void Save(string name, string product, string password = "secret", string cdKey = "ABCD-EFGH-12345", string host = "localhost", string channel = null)
+	{
+		new ConfigurationManager { Configuration = new BnetConfiguration { Username = name, Password = password, BNLS = host, Server = host, Product = product, CDKey = cdKey, HomeChannel = channel ?? "Chan-" + name } }.SaveConfiguration(name);
+	}
+
 	private class Client
 	{
 		public readonly BNCSConnection Connection = new BNCSConnection();
@@ -18,7 +23,7 @@ public class ConnectionTests
 
 		public Client(string name, string product, string password = "secret", string cdKey = "ABCD-EFGH-12345", string host = "localhost")
 		{
-			new ConfigurationManager { Configuration = new BnetConfiguration { Username = name, Password = password, BNLS = host, Server = host, Product = product, CDKey = cdKey, HomeChannel = "Chan-" + name } }.SaveConfiguration(name);
+			Save(name, product, password, cdKey, host);
 			Connection.ConnectionEnded += () => events.Add("ended");
 			Connection.CDKeyCryptReturned += success => events.Add("cdkey " + success);
 			Connection.AccountLogonPassed += result => events.Add("logon " + result);
@@ -62,12 +67,16 @@ public class ConnectionTests
 	}
 
 	[Theory]
-	[InlineData("pwstar", "STAR")]
-	[InlineData("pwwar3", "WAR3")]
-	public void WrongPasswordEndsTheConnection(string name, string product)
+	[InlineData("pwstar", "STAR", "RATS")]
+	[InlineData("pwwar3", "WAR3", "3RAW")]
+	public void WrongPasswordEndsTheConnectionThatCanBeMadeAgain(string name, string product, string statstring)
 	{
 		new Client(name, product).Expect("channel Chan-" + name);
-		new Client(name, product, "wrong").Expect("logon 2", "ended");
+		Client client = new Client(name, product, "wrong");
+		client.Expect("logon 2", "ended");
+		Save(name, product);
+		client.Connection.Connect(name);
+		client.Expect("logon 0", "chat " + name + "#2 " + statstring);
 	}
 
 	[Fact]
@@ -83,7 +92,7 @@ public class ConnectionTests
 		first.Expect("channel Chan-first");
 		Server.Command("join Chan-first bob D2DV");
 		first.Expect("join bob 0 VD2D");
-		new ConfigurationManager { Configuration = new BnetConfiguration { Username = "second", Password = "pw", BNLS = "localhost", Server = "localhost", Product = "W3XP", CDKey = "ABCDEFGHIJKLMNOPQRSTUVWXYZ", HomeChannel = "Chan-first" } }.SaveConfiguration("second");
+		Save("second", "W3XP", cdKey: "ABCDEFGHIJKLMNOPQRSTUVWXYZ", channel: "Chan-first");
 		new BNCSConnection().Connect("second");
 		first.Expect("join second 0 PX3W");
 		Server.Command("talk bob hello there");
