@@ -190,7 +190,7 @@ namespace Superiority
 				{
 					if (filter.Name.Contains("*"))
 					{
-						string expr = filter.Name.Replace("?", ".").Replace("*", ".*");
+						string expr = Regex.Escape(filter.Name).Replace(@"\?", ".").Replace(@"\*", ".*");
 						Regex regex = new Regex(expr, RegexOptions.IgnoreCase);
 						if (regex.IsMatch(message))
 						{
@@ -563,8 +563,10 @@ namespace Superiority
 				config.AutoConnect = configMan.AutoConnect;
 				config.JoinLeave = configMan.JoinLeave;
 				config.ChanUser = configMan.ChanUser;
+				config.Filters = configMan.Filters;
 			}
 			config.SaveConfiguration(profile.Name);
+			configMan.Filters.Clear();
 			try
 			{
 				configMan = Superiority.Core.ConfigurationManager.LoadConfiguration(profile.Name);
@@ -580,7 +582,6 @@ namespace Superiority
 			}
 			try
 			{
-				configMan.Filters.Clear();
 				filterList.DataContext = configMan.Filters;
 			}
 			catch (Exception)
@@ -634,6 +635,7 @@ namespace Superiority
 					tmr.Interval = new TimeSpan(0, 0, 0, 0, 1);
 					tmr.Tick += new EventHandler(delegate(object u, EventArgs e)
 					{
+						tmr.Stop();
 						if (runLb != null)
 						{
 							runLb.BringIntoView();
