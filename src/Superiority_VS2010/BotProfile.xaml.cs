@@ -38,7 +38,7 @@ namespace Superiority
 			p.Connection.AuthInfoReturned += new BNCSConnection.AuthInfoReturnedEventHandler(Connection_AuthInfoReturned);
 			p.Connection.AuthCheckReturned += new BNCSConnection.AuthCheckReturnedEventHandler(Connection_AuthCheckReturned);
 			p.Connection.AccountLogonPassed += new BNCSConnection.AccountLogonPassedEventHandler(Connection_AccountLogonPassed);
-			p.Connection.EnteredChattingEnvironment += new BNCSConnection.EnteredChattingEnvrionmentEventHandler(Connection_EnteredChattingEnvironment);
+			p.Connection.EnteredChattingEnvironment += new BNCSConnection.EnteredChattingEnvironmentEventHandler(Connection_EnteredChattingEnvironment);
 			p.Connection.JoinedChannel += new BNCSConnection.JoinedChannelEventHandler(Connection_JoinedChannel);
 			p.Connection.UserInChannel += new BNCSConnection.UserInChannelEventHandler(Connection_UserInChannel);
 			p.Connection.UserJoinedChannel += new BNCSConnection.UserJoinedChannelEventHandler(Connection_UserJoinedChannel);
