@@ -508,7 +508,7 @@ namespace Superiority
 			lvi.BeginStoryboard((Storyboard)FindResource("expandStoryboard"));
 		}
 
-		void ListViewItem_MouseEnter2(object sender, System.Windows.Input.MouseEventArgs e)
+		void filterItem_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
 		{
 			ListViewItem lvi = (ListViewItem)e.Source;
 			lvi.Margin = new Thickness(1, 0, 0, 1);
@@ -863,10 +863,10 @@ namespace Superiority
 		private void btnBnetProfileOkay_Click(object sender, RoutedEventArgs e)
 		{
 			Storyboard sb = (Storyboard)FindResource("genericExit");
-			sb.Completed += new EventHandler(this.profileExiting);
+			sb.Completed += new EventHandler(this.bnetProfileDialog_Completed);
 			BnetProfileDialog.BeginStoryboard(sb);
 		}
-		private void profileExiting(object sender, EventArgs e)
+		private void bnetProfileDialog_Completed(object sender, EventArgs e)
 		{
 			ConfigBg.Visibility = Visibility.Hidden;
 			BnetProfileDialog.Visibility = Visibility.Hidden;
