@@ -160,7 +160,7 @@ namespace Superiority
 					{
 						User u = GetUserByName(username);
 						userList.Move(userList.IndexOf(u), 0);
-						u.Product = String.Format("/Media/{0}.gif", "Hammer");
+						u.Product = "/Media/Hammer.gif";
 						return null;
 					}
 				), null);
@@ -169,12 +169,12 @@ namespace Superiority
 
 		private void Connection_UserError(string message)
 		{
-			SendMessage(new ChatNode(string.Format("{0}", message), Brushes.Salmon));
+			SendMessage(new ChatNode(message, Brushes.Salmon));
 		}
 
 		private void Connection_UserInformation(string message)
 		{
-			SendMessage(new ChatNode(string.Format("{0}", message), Brushes.LightGray));
+			SendMessage(new ChatNode(message, Brushes.LightGray));
 		}
 
 		private void Connection_UserEmotedInChannel(string username, int ping, int flags, string message)
@@ -208,18 +208,18 @@ namespace Superiority
 					}
 				}
 			}
-			SendMessage(new ChatNode(string.Format("{0}: ", username), Brushes.LightBlue), new ChatNode(string.Format("{0}", message), Brushes.GhostWhite));
+			SendMessage(new ChatNode(string.Format("{0}: ", username), Brushes.LightBlue), new ChatNode(message, Brushes.GhostWhite));
 		}
 
 		private void Connection_UserReceivedWhisper(string username, string message)
 		{
-			SendMessage(new ChatNode("Whisper to ", Brushes.LightSkyBlue), new ChatNode(string.Format("{0}: ", username), Brushes.LightSkyBlue, true), new ChatNode(string.Format("{0}", message), Brushes.GhostWhite));
+			SendMessage(new ChatNode("Whisper to ", Brushes.LightSkyBlue), new ChatNode(string.Format("{0}: ", username), Brushes.LightSkyBlue, true), new ChatNode(message, Brushes.GhostWhite));
 		}
 
 		private void Connection_UserWhispered(string username, string message)
 		{
 			lastWhispered = username;
-			SendMessage(new ChatNode("Whisper from ", Brushes.DodgerBlue), new ChatNode(string.Format("{0}: ", username), Brushes.DodgerBlue, true), new ChatNode(string.Format("{0}", message), Brushes.GhostWhite));
+			SendMessage(new ChatNode("Whisper from ", Brushes.DodgerBlue), new ChatNode(string.Format("{0}: ", username), Brushes.DodgerBlue, true), new ChatNode(message, Brushes.GhostWhite));
 		}
 
 		private void Connection_UserLeftChannel(string username)
@@ -246,7 +246,7 @@ namespace Superiority
 					delegate(object arg)
 					{
 						userList.Move(userList.IndexOf(u), 0);
-						u.Product = String.Format("/Media/{0}.gif", "Hammer");
+						u.Product = "/Media/Hammer.gif";
 						return null;
 					}
 				), null);
@@ -264,7 +264,7 @@ namespace Superiority
 					delegate(object arg)
 					{
 						userList.Move(userList.IndexOf(u), 0);
-						u.Product = String.Format("/Media/{0}.gif", "Hammer");
+						u.Product = "/Media/Hammer.gif";
 						return null;
 					}
 				), null);
@@ -274,7 +274,7 @@ namespace Superiority
 		private void Connection_JoinedChannel(string channel)
 		{
 			ClearUsers();
-			SendMessage(new ChatNode("You have entered the channel ", Brushes.MediumSeaGreen), new ChatNode(string.Format("{0}", channel), Brushes.MediumSeaGreen, true));
+			SendMessage(new ChatNode("You have entered the channel ", Brushes.MediumSeaGreen), new ChatNode(channel, Brushes.MediumSeaGreen, true));
 			statusText = string.Format("Connected as {0}, chatting in channel {1}", profile.Connection.enterChatPkt.UniqueUsername, channel);
 			imageText = "Connected2.png";
 			if (ProfileStatusUpdated != null)
@@ -611,7 +611,7 @@ namespace Superiority
 			(
 				delegate(object arg)
 				{
-					Run runLb = new Run();
+					Run runLb = null;
 					foreach (ChatNode node in nodes)
 					{
 						Span spanNode = new Span();
